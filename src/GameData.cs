@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using DG.Tweening;
 
 /// <summary>
