@@ -1,9 +1,6 @@
 // Stand-in for the Facebook SDK (Facebook.Unity), a sign-in service: no real service is reached.
 // Only the members GameData calls; the host sets the account that the service would sign in, and
 // each reply comes on the next engine frame.
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -22,12 +19,8 @@ namespace Facebook.Unity
         bool Cancelled { get; }
     }
 
-    class Result : IGraphResult, ILoginResult
-    {
-        public IDictionary<string, object> ResultDictionary { get; init; }
-        public string Error { get; init; }
-        public bool Cancelled { get; init; }
-    }
+    record Result(IDictionary<string, object> ResultDictionary = null, string Error = null, bool Cancelled = false)
+        : IGraphResult, ILoginResult;
 
     public static class FB
     {
@@ -56,8 +49,8 @@ namespace Facebook.Unity
             var parts = query.Split('?', '&');
             var fields = parts.Where(p => p.StartsWith("fields=")).SelectMany(p => p[7..].Split(','));
             Engine.NextFrame(() => callback(IsLoggedIn && parts[0] == "/me"
-                ? new Result { ResultDictionary = fields.Where(Account.ContainsKey).ToDictionary(f => f, f => Account[f]) }
-                : new Result { Error = IsLoggedIn ? "Unknown path " + parts[0] : "Not logged in" }));
+                ? new Result(fields.Where(Account.ContainsKey).ToDictionary(f => f, f => Account[f]))
+                : new Result(Error: "Not logged in, or not /me")));
         }
 
         /// <summary>The dialog hides the game at once; the answer comes on the next frame.</summary>
@@ -68,7 +61,7 @@ namespace Facebook.Unity
             {
                 IsLoggedIn |= Account != null;
                 hideUnity(true);
-                callback(new Result { Cancelled = Account == null });
+                callback(new Result(Cancelled: Account == null));
             });
         }
     }

@@ -1,17 +1,11 @@
 // Stand-in for the Unity engine (UnityEngine, UnityEngine.SceneManagement): not the engine, only the
 // members that the game's scripts, the example host and the tests call. No rendering and no physics;
 // the host runs frames with Engine.Step and moves what a ball would hit itself.
-using System;
 using System.Buffers.Binary;
 using System.Collections;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.Net.Http;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using System.Threading.Tasks;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -27,8 +21,6 @@ namespace UnityEngine
         /// <summary>Runs a stand-in's callback on the next frame.</summary>
         internal static void NextFrame(Action callback) => queued.Add(callback);
 
-        /// <summary>One frame: Start of new behaviours, FixedUpdate, the callbacks queued before this
-        /// frame, coroutines, tweens, then a requested scene load.</summary>
         public static void Step(float deltaTime)
         {
             var due = queued;
@@ -68,12 +60,7 @@ namespace UnityEngine
     {
         public string name;
 
-        public static void Destroy(Object obj)
-        {
-            var gameObject = (GameObject)obj;
-            gameObject.destroyed = true;
-            Engine.Objects.Remove(gameObject);
-        }
+        public static void Destroy(Object obj) => Engine.Objects.Remove((GameObject)obj);
 
         public static void DontDestroyOnLoad(Object target) => ((GameObject)target).kept = true;
     }
@@ -81,7 +68,8 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> components = new();
-        internal bool destroyed, kept;
+        internal bool kept;
+        internal bool destroyed => !Engine.Objects.Contains(this);
 
         public GameObject(string name)
         {
@@ -128,35 +116,15 @@ namespace UnityEngine
 
     public class Transform : Component
     {
-        readonly List<Transform> children = new();
-        Transform parentTransform;
         public Vector3 position;
-        public Vector3 localEulerAngles;
+        public Quaternion rotation; // local: the stand-in keeps no parent rotation
+        public Transform parent;
 
-        /// <summary>The local rotation; the stand-in keeps no parent rotation.</summary>
-        public Quaternion rotation
-        {
-            get => new(localEulerAngles);
-            set => localEulerAngles = value.eulerAngles;
-        }
-
-        public Transform parent
-        {
-            get => parentTransform;
-            set
-            {
-                parentTransform = value;
-                value.children.Add(this);
-            }
-        }
-
-        public Transform Find(string childName) => children.Find(c => c.gameObject.name == childName);
+        public Transform Find(string childName) =>
+            Engine.Objects.Find(o => o.transform.parent == this && o.name == childName)?.transform;
     }
 
-    public class Rigidbody : Component
-    {
-        public bool isKinematic;
-    }
+    public class Rigidbody : Component { public bool isKinematic; }
 
     public record struct Vector3(float x, float y, float z)
     {
@@ -168,7 +136,7 @@ namespace UnityEngine
 
     public record struct Vector2(float x, float y);
 
-    /// <summary>A rotation, kept as the Euler angles it was made from.</summary>
+    /// <summary>A rotation, kept as its Euler angles.</summary>
     public record struct Quaternion(Vector3 eulerAngles)
     {
         public static Quaternion Euler(float x, float y, float z) => new(new Vector3(x, y, z));
@@ -176,22 +144,14 @@ namespace UnityEngine
 
     public record struct Rect(float x, float y, float width, float height);
 
-    public class Texture
-    {
-        public int width, height;
-    }
-
+    public class Texture { public int width, height; }
     public enum TextureFormat { DXT1 }
-
     public class Texture2D : Texture
     {
-        public TextureFormat format;
-
         public Texture2D(int width, int height, TextureFormat format = default, bool mipChain = true)
         {
             this.width = width;
             this.height = height;
-            this.format = format;
         }
     }
 
@@ -205,36 +165,16 @@ namespace UnityEngine
             new() { texture = texture, rect = rect, pivot = new(pivot.x * rect.width, pivot.y * rect.height) };
     }
 
-    public static class Screen
-    {
-        public static int sleepTimeout;
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-    }
-
-    public static class Time
-    {
-        public static float timeScale = 1;
-    }
-
-    public static class Debug
-    {
-        public static void Log(object message) => Console.WriteLine(message);
-    }
-
+    public static class Screen { public static int sleepTimeout; }
+    public static class SleepTimeout { public const int NeverSleep = -1; }
+    public static class Time { public static float timeScale = 1; }
+    public static class Debug { public static void Log(object message) => Console.WriteLine(message); }
     public class HideInInspector : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header) { }
-    }
+    public class HeaderAttribute(string header) : Attribute { }
 
-    /// <summary>Values live in memory; Save writes them all to the file that PLAYERPREFS_FILE names
-    /// (default: playerprefs.json beside the program), which the next process reads back.</summary>
+    /// <summary>Values live in memory; Save writes them to the file PLAYERPREFS_FILE names.</summary>
     public static class PlayerPrefs
     {
         static Dictionary<string, object> values;
@@ -261,18 +201,15 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        static readonly JsonSerializerOptions Options = new()
-        {
-            IncludeFields = true,
-            NumberHandling = JsonNumberHandling.AllowReadingFromString,
-        };
+        static readonly JsonSerializerOptions Options =
+            new() { IncludeFields = true, NumberHandling = JsonNumberHandling.AllowReadingFromString };
 
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, Options);
         public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), Options);
     }
 
-    /// <summary>A real HTTP GET in the background. It goes, with the URL's path and query, to the
-    /// server that WWW_SERVER names (default http://127.0.0.1:8765), never to the URL's own host.</summary>
+    /// <summary>A real HTTP GET in the background, to the server that WWW_SERVER names, never to the
+    /// URL's own host.</summary>
     public class WWW
     {
         static readonly HttpClient Client = new();
@@ -292,12 +229,7 @@ namespace UnityEngine
             BinaryPrimitives.ReadInt32BigEndian(download.Result.AsSpan(16)),
             BinaryPrimitives.ReadInt32BigEndian(download.Result.AsSpan(20)));
 
-        public void LoadImageIntoTexture(Texture2D target)
-        {
-            var image = texture;
-            target.width = image.width;
-            target.height = image.height;
-        }
+        public void LoadImageIntoTexture(Texture2D target) => (target.width, target.height) = (texture.width, texture.height);
     }
 }
 

@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -67,11 +68,9 @@ public class FacebookTests
         {
             using var client = server.AcceptTcpClient();
             var stream = client.GetStream();
-            stream.Read(new byte[4096]);
-            // A PNG's signature and IHDR header: 64 x 32.
-            byte[] png = [137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 64, 0, 0, 0, 32];
-            stream.Write(System.Text.Encoding.ASCII.GetBytes($"HTTP/1.1 {status} Status\r\nContent-Length: 24\r\nConnection: close\r\n\r\n"));
-            stream.Write(png);
+            _ = stream.Read(new byte[4096]);
+            stream.Write(Encoding.ASCII.GetBytes($"HTTP/1.1 {status} X\r\nContent-Length: 24\r\nConnection: close\r\n\r\n"));
+            stream.Write([137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 64, 0, 0, 0, 32]); // PNG header, 64 x 32
         });
         Environment.SetEnvironmentVariable("WWW_SERVER", "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
         Sprite sprite = null;

@@ -15,7 +15,7 @@ public class GameDataTests
         Assert.Equal("MenuScene", SceneManager.GetActiveScene().name);
         Assert.Same(data, GameData.instance);
         Assert.Same(data.gameObject, GameObject.Find("GameData"));
-        Assert.True(rays.localEulerAngles.z < 0);
+        Assert.True(rays.rotation.eulerAngles.z < 0);
         Assert.Equal(80, logo.position.y);
         Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
         Assert.Equal((20000, 1, "Player (You)"), (data.UserData.Cash, data.UserData.Played, data.UserData.UserName));
