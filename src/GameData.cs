@@ -365,8 +365,14 @@ public class GameData : MonoBehaviour
     /// </summary>
     public void LoadInterstitialAd() {
 
-        // Each call builds a new ad with its own handlers. A load failure or a close both call
-        // back here, so another request is always made.
+        // Each call releases the previous ad and builds a new one with its own handlers. A load
+        // failure or a close both call back here, so another request is always made.
+        if (interstitial != null)
+        {
+            interstitial.OnAdFailedToLoad -= HandleOnAdFailedToLoad;
+            interstitial.OnAdClosed -= HandleInterstitialClosed;
+            interstitial.Destroy();
+        }
         interstitial = new InterstitialAd(AndroidInterstitialAd);
         interstitial.OnAdFailedToLoad += HandleOnAdFailedToLoad;
         interstitial.OnAdClosed += HandleInterstitialClosed;
@@ -494,16 +500,16 @@ public class GameData : MonoBehaviour
     /// <returns></returns>
     public IEnumerator LoadUserImage(string fbid, Action<Sprite> result)
     {
-        WWW www = new WWW("https://graph.facebook.com/" + fbid + "/picture?type=square&width=100&height=100");
+        using WWW www = new WWW("https://graph.facebook.com/" + fbid + "/picture?type=square&width=100&height=100");
         yield return www;
 
         // On error the callback is never invoked, so the caller keeps its previous sprite.
         if (www.error == null)
         {
             // LoadImageIntoTexture resizes and reformats the texture to match the downloaded
-            // image. The pivot (0.5, 0.5) centers the sprite, e.g. a 100x100 image pivots at (50,
-            // 50).
-            Texture2D texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.DXT1, false);
+            // image, so it starts at 2x2. The pivot (0.5, 0.5) centers the sprite, e.g. a 100x100
+            // image pivots at (50, 50).
+            Texture2D texture = new Texture2D(2, 2, TextureFormat.DXT1, false);
             www.LoadImageIntoTexture(texture);
 
             result(Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f)));

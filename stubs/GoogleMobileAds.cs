@@ -46,6 +46,9 @@ namespace GoogleMobileAds.Api
         {
             if (Shown()) OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>Nothing native is held here to release.</summary>
+        public void Destroy() { }
     }
 
     public class RewardBasedVideoAd : Ad

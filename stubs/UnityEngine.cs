@@ -210,7 +210,7 @@ namespace UnityEngine
 
     /// <summary>A real HTTP GET in the background, to the server that WWW_SERVER names, never to the
     /// URL's own host.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient Client = new();
         readonly Task<byte[]> download;
@@ -230,6 +230,9 @@ namespace UnityEngine
             BinaryPrimitives.ReadInt32BigEndian(download.Result.AsSpan(20)));
 
         public void LoadImageIntoTexture(Texture2D target) => (target.width, target.height) = (texture.width, texture.height);
+
+        /// <summary>Nothing native is held here to release.</summary>
+        public void Dispose() { }
     }
 }
 
