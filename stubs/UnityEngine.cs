@@ -157,12 +157,11 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect rect;
         public Vector2 pivot; // in pixels
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new() { texture = texture, rect = rect, pivot = new(pivot.x * rect.width, pivot.y * rect.height) };
+            new() { rect = rect, pivot = new(pivot.x * rect.width, pivot.y * rect.height) };
     }
 
     public static class Screen { public static int sleepTimeout; }
@@ -224,12 +223,10 @@ namespace UnityEngine
         public bool isDone => download.IsCompleted;
         public string error => download.IsFaulted ? download.Exception.InnerException.Message : null;
 
-        /// <summary>Sized from the PNG header of the download.</summary>
-        public Texture2D texture => new(
+        /// <summary>Sizes the target from the PNG header of the download.</summary>
+        public void LoadImageIntoTexture(Texture2D target) => (target.width, target.height) = (
             BinaryPrimitives.ReadInt32BigEndian(download.Result.AsSpan(16)),
             BinaryPrimitives.ReadInt32BigEndian(download.Result.AsSpan(20)));
-
-        public void LoadImageIntoTexture(Texture2D target) => (target.width, target.height) = (texture.width, texture.height);
 
         /// <summary>Nothing native is held here to release.</summary>
         public void Dispose() { }
