@@ -310,11 +310,11 @@ public class GameData : MonoBehaviour
     void Start()
     {
         // Always on the Screen
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         //Initialize DOTween for animation
         //*** if you are using DOTween Pro - you can remove this initialization for properly initializing from DOTween Pro asset
-        DG.Tweening.DOTween.Init(false, true, null);
+        DOTween.Init(false, true, null);
 
         //prepare ads
         rewardBasedVideo = RewardBasedVideoAd.Instance;
