@@ -421,12 +421,9 @@ public class GameData : MonoBehaviour
     /// <param name="args"></param>
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
-        string type = args.Type;
-        double amount = args.Amount;
-
         // Convert.ToInt32 rounds to the nearest even value on a tie. For example, 1.5 becomes 2
         // and 2.5 also becomes 2.
-        videoRewarded = Convert.ToInt32(amount);
+        videoRewarded = Convert.ToInt32(args.Amount);
     }
 
     /// <summary>

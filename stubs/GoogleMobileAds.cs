@@ -12,7 +12,7 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs { public string Message; }
 
-    public class Reward : EventArgs { public string Type; public double Amount; }
+    public class Reward : EventArgs { public double Amount; }
 
     /// <summary>What both kinds of ad share, not a type of the real library.</summary>
     public class Ad

@@ -29,7 +29,7 @@ public class AdsTests
         data.LoadRewardedAd();
         Assert.Equal(0, data.videoRewarded);
         Host.Run(Host.Frame);
-        RewardBasedVideoAd.Instance.Show(new Reward { Type = "coins", Amount = 2.5 });
+        RewardBasedVideoAd.Instance.Show(new Reward { Amount = 2.5 });
         Assert.Equal(2, data.videoRewarded);
 
         data = Game.NewRun();
