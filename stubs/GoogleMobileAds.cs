@@ -10,7 +10,7 @@ namespace GoogleMobileAds.Api
         public class Builder { public AdRequest Build() => new(); }
     }
 
-    public class AdFailedToLoadEventArgs : EventArgs { public string Message; }
+    public class AdFailedToLoadEventArgs : EventArgs { }
 
     public class Reward : EventArgs { public double Amount; }
 
@@ -24,7 +24,7 @@ namespace GoogleMobileAds.Api
         internal void Load(string adUnitId) => Engine.NextFrame(() =>
         {
             loaded = !string.IsNullOrWhiteSpace(adUnitId);
-            if (!loaded) OnAdFailedToLoad?.Invoke(this, new() { Message = "No ad unit id" });
+            if (!loaded) OnAdFailedToLoad?.Invoke(this, new());
         });
 
         /// <summary>Whether a loaded ad is there to show; showing uses it up.</summary>
